@@ -1,0 +1,18 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace TorraTor.Controls
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class FlyoutHeader : ContentPage
+    {
+        /// <summary>
+        /// All content is defined in the XAML. The code-behind only loads it.
+        /// </summary>
+        public FlyoutHeader()
+        {
+            InitializeComponent();
+
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+
+namespace TorraTor.Models
+{
+    /// <summary>
+    /// Coordinates are decimals. BranchPhones stays null unless it is assigned.
+    /// </summary>
+    public class BranchesViewModel
+    {
+        public string BranchTitle { get; set; }
+        public string BranchAddress { get; set; }
+        public decimal LocationLatitude { get; set; }
+        public decimal LocationLongitude { get; set; }
+        public List<BranchPhonesViewModel> BranchPhones { get; set; }
+    }
+}

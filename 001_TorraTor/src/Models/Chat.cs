@@ -1,0 +1,24 @@
+using System;
+
+namespace TorraTor.Models
+{
+    /// <summary>
+    /// SendDateSh is computed from SendDate with PublicTools.MiladiToShamsiTime on every read, so
+    /// it always follows SendDate.
+    /// </summary>
+    public class Chat
+    {
+        public long ChatId { get; set; }
+        public int ClassId { get; set; }
+        public int StudentId { get; set; }
+        public short TeacherId { get; set; }
+        public string SenderName { get; set; }
+        public DateTime SendDate { get; set; }
+        public string SendDateSh { get { return PublicTools.MiladiToShamsiTime(SendDate); } }
+        public string ChatMsg { get; set; }
+        public string TextColor { get; set; }
+        public string BorderColor { get; set; }
+        public string BackgroundColor { get; set; }
+
+    }
+}

@@ -1,0 +1,20 @@
+using System;
+
+namespace TorraTor.Models
+{
+    /// <summary>
+    /// SessionDateSh is derived from SessionDate on each read. SessionNo is a byte, so it ranges
+    /// from 0 to 255.
+    /// </summary>
+    public class ClassSessionViewModel
+    {
+        public int ClassSessionId { get; set; }
+        public int ClassId { get; set; }
+        public DateTime SessionDate { get; set; }
+        public string SessionDateSh
+        { get { return PublicTools.MiladiToShamsiTime(SessionDate); } }
+        public byte SessionNo { get; set; }
+        public int ValidatedById { get; set; }
+        public byte ValidatedByType { get; set; }
+    }
+}

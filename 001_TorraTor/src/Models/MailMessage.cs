@@ -1,0 +1,22 @@
+namespace TorraTor.Models
+{
+    /// <summary>
+    /// File content is carried as raw bytes in DataBytes, alongside FileName.
+    /// </summary>
+    public class MailMessage
+    {
+        public byte[] DataBytes { get; set; }
+
+        public string FileName { get; set; }
+
+        public string Subject { get; set; }
+
+        public string Body { get; set; }
+
+        public int SenderId { get; set; }
+
+        public int ClassId { get; set; }
+
+        public int ReceiverId { get; set; }
+    }
+}

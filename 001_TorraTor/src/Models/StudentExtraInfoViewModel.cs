@@ -1,0 +1,17 @@
+namespace TorraTor.Models
+{
+    /// <summary>
+    /// StudentSex is a bool, and no meaning is attached here to true or false.
+    /// </summary>
+    public class StudentExtraInfoViewModel
+        {
+        public bool StudentSex { get; set; }
+        public string FName { get; set; }
+        public string LName { get; set; }
+        public string FatherName { get; set; }
+
+        public string Mobile { get; set; }
+
+        public string HomePhone { get; set; }
+    }
+}

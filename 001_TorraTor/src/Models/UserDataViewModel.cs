@@ -1,0 +1,17 @@
+namespace TorraTor.Models
+{
+    /// <summary>
+    /// UserType (text) and UserTypeNum (byte) are set separately, and neither is derived from the
+    /// other.
+    /// </summary>
+    public class UserDataViewModel
+    {
+        public int UserId { get; set; }
+        public string Username { get; set; }
+        public string Password { get; set; }
+        public string FullName { get; set; }
+        public string UserType { get; set; }
+        public byte UserTypeNum { get; set; }
+        public string PicUrl { get; set; }
+    }
+}

@@ -1,0 +1,134 @@
+using TorraTor.Models;
+using TorraTor.Services;
+using System;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Threading.Tasks;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace TorraTor.Pages
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class ChatRoomPage : ContentPage
+    {
+        /// <summary>
+        /// Bound to lstChat; new messages are only ever appended, so the last item is always the
+        /// newest shown.
+        /// </summary>
+        ObservableCollection<Models.Chat> _ChatList;
+        int _ClassId;
+        /// <summary>
+        /// Highest ChatId received so far; starts at 0 and is passed to the server to ask only for
+        /// newer messages.
+        /// </summary>
+        long _latestChatId;
+
+        public ChatRoomPage(int classId)
+        {
+            InitializeComponent();
+
+            _ClassId = classId;
+            // Single throws if the class is not in App._studentClasses, so the page must only be
+            // opened for one of the student's classes.
+            var cls = App._studentClasses.Single(tc => tc.ClassID == classId);
+            Title = "کلاس " + cls.ClassCode + " ، " + cls.BranchTitle + " ، " + cls.ClassType;
+
+            _latestChatId = 0;
+            _ChatList = new ObservableCollection<Models.Chat>();
+            lstChat.ItemsSource = _ChatList;
+            RefreshChatList();
+
+            // Clears the unread counter for this class once the room is opened.
+            cls.NewChatMsgs = 0;
+
+            // Returning true keeps the timer running every 5 seconds, even after the page is left.
+            Device.StartTimer(TimeSpan.FromSeconds(5), () =>
+            {
+                RefreshChatList();
+                return true;
+            });
+        }
+
+        /// <summary>
+        /// async void, so callers cannot await it; a timer tick and a send can fetch at the same
+        /// time.
+        /// </summary>
+        private async void RefreshChatList()
+        {
+            var chats = await Services.ApiServices.GetChatMsgs(_ClassId, _latestChatId);
+            
+            if (chats.Count > 0)
+            {
+                foreach (var item in chats) //Show different colors for the current user's own messages
+                {
+                    if (item.StudentId == App._CurrentUser.UserId)
+                    {
+                        item.TextColor = "#155724";
+                        item.BackgroundColor = "#d4edda";
+                        item.BorderColor = "#c3e6cb";
+                    }
+                    else
+                    {
+                        item.TextColor = "#0c5460";
+                        item.BackgroundColor = "#d1ecf1";
+                        item.BorderColor = "#bee5eb";
+                    }
+
+                    _ChatList.Add(item);
+                }
+
+                // Taken after appending, so _latestChatId moves to the last message of this batch.
+                var latestChat = _ChatList[_ChatList.Count - 1];
+                lstChat.ScrollTo(_ChatList.Count - 1, position: ScrollToPosition.MakeVisible, animate: true);
+
+                _latestChatId = latestChat.ChatId;
+            }
+        }
+
+        private void BtnSend_Clicked(object sender, EventArgs e)
+        {
+            if (string.IsNullOrWhiteSpace(txtMsg.Text) == true)
+            {
+                return;
+            }
+
+            var newMsg = new Chat 
+            {
+                ClassId = _ClassId,
+                ChatMsg = txtMsg.Text,
+                StudentId = Convert.ToInt32(App._CurrentUser.UserId),
+                TeacherId = 0,
+                SenderName = App._CurrentUser.FullName,
+                SendDate = DateTime.Now
+            };
+
+            // Blocks the UI thread until the send finishes.
+            var result = Task.Run( async () => await ApiServices.SetChatMsg(newMsg)).Result;
+
+            if (result == true)
+            {
+                txtMsg.Text = "";
+                // Fetches at once so the sent message shows without waiting for the timer.
+                RefreshChatList();
+            }
+            else
+            {
+                DisplayAlert("خطا", "متاسفانه در هنگام ارسال خطایی رخ داده است", "تایید");
+            }
+        }
+
+        private void BtnSpeech_Clicked(object sender, EventArgs e)
+        {
+            ImageButton button = (ImageButton)sender;
+            // CommandParameter holds the bound ChatMsg of the tapped row.
+            SpeakNow(button.CommandParameter.ToString());
+        }
+
+        public async Task SpeakNow(string msg)
+        {
+            await TextToSpeech.SpeakAsync(msg);
+        }
+    }
+}
