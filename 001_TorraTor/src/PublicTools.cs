@@ -5,7 +5,6 @@ using System.Globalization;
 using System.Security.Cryptography;
 using System.Text;
 using Xamarin.Forms;
-using TorraTor.Views;
 using TorraTor.Codes;
 
 public static class PublicTools

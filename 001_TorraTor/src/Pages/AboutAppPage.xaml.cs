@@ -1,4 +1,3 @@
-using TorraTor.Classes;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,4 +1,3 @@
-using Android.Content;
 using System;
 using Xamarin.Essentials;
 using Xamarin.Forms;
