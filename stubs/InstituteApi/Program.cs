@@ -15,7 +15,15 @@ public class InstituteServer
     readonly WebApplication _app;
     readonly SemaphoreSlim _gate = new(1, 1);
 
+    readonly List<string> _requests = new();
+
     public InstituteData Data { get; }
+
+    /// <summary>The requests answered so far, as "GET path?query".</summary>
+    public IReadOnlyList<string> Requests
+    {
+        get { lock (_requests) return _requests.ToList(); }
+    }
 
     /// <summary>The base address, ending with "/".</summary>
     public string Url => _app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First() + "/";
@@ -29,6 +37,9 @@ public class InstituteServer
         // One request at a time, so the lists are never changed while another request reads them.
         _app.Use(async (context, next) =>
         {
+            var request = $"{context.Request.Method} {context.Request.Path.Value.TrimStart('/')}{context.Request.QueryString}";
+            Console.WriteLine("api: " + request);
+            lock (_requests) _requests.Add(request);
             await _gate.WaitAsync();
             try { await next(); } finally { _gate.Release(); }
         });

@@ -1,0 +1,72 @@
+using System;
+using System.Diagnostics;
+using System.Threading;
+using System.Threading.Tasks;
+using InstituteApi;
+using Plugin.FilePicker;
+using TorraTor;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Headless;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace TorraTor.Tests
+{
+    /// <summary>
+    /// Each test starts the API stand-in and the app through the host's set-up, and drives the pages
+    /// on the main thread as a user does.
+    /// </summary>
+    public abstract class AppTest : IAsyncLifetime
+    {
+        protected InstituteServer Api { get; private set; }
+
+        public async Task InitializeAsync()
+        {
+            Api = await InstituteServer.StartAsync();
+            SecureStorage.RemoveAll();
+            Requests.Clear();
+            Connectivity.NetworkAccess = NetworkAccess.Internet;
+            HeadlessPlatform.AcceptAlerts = true;
+            CrossFilePicker.Current.ChosenPath = null;
+        }
+
+        public Task DisposeAsync() => Api.StopAsync();
+
+        protected void Start() => TorraTorHost.Program.Start(Api.Url);
+
+        protected static Page Shown => HeadlessPlatform.CurrentPage;
+
+        protected static T Ui<T>(Func<T> function) => HeadlessPlatform.Invoke(function);
+
+        protected static void Ui(Action action) => HeadlessPlatform.Invoke(action);
+
+        protected static void WaitFor(Func<bool> condition, string what)
+        {
+            var clock = Stopwatch.StartNew();
+            while (!Ui(condition))
+            {
+                if (clock.Elapsed > TimeSpan.FromSeconds(10))
+                    throw new TimeoutException("Waited in vain for " + what);
+                Thread.Sleep(20);
+            }
+        }
+
+        protected static TPage WaitForPage<TPage>() where TPage : Page
+        {
+            WaitFor(() => Shown is TPage, typeof(TPage).Name);
+            return (TPage)Shown;
+        }
+
+        protected static T Find<T>(string name) where T : Element => Ui(() => Shown.FindByName<T>(name));
+
+        protected static bool IsVisible(string name) => Ui(() => Shown.FindByName<VisualElement>(name).IsVisible);
+
+        protected static string Text(string name) => Ui(() => Shown.FindByName<Label>(name).Text);
+
+        protected static void Click(string name) => Ui(() => ((IButtonController)Shown.FindByName<Button>(name)).SendClicked());
+
+        protected static void Type(string name, string text) => Ui(() => Shown.FindByName<InputView>(name).Text = text);
+    }
+}
