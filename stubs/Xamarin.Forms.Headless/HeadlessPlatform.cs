@@ -23,6 +23,7 @@ namespace Xamarin.Forms.Headless
         static readonly HashSet<Page> _watched = new HashSet<Page>();
         static Thread _mainThread;
         static Application _app;
+        static ModalScreen _screen;
         static bool _refreshPosted;
 
         /// <summary>
@@ -127,10 +128,13 @@ namespace Xamarin.Forms.Headless
                 lock (_errors) _errors.Clear();
                 CurrentPage = null;
                 _app = app;
+                app.NavigationProxy.Inner = _screen = new ModalScreen();
                 app.PropertyChanged += (sender, e) =>
                 {
-                    if (e.PropertyName == nameof(Application.MainPage))
-                        Refresh(sender);
+                    if (e.PropertyName != nameof(Application.MainPage) || sender != _app)
+                        return;
+                    _screen.Clear();
+                    Refresh(sender);
                 };
                 app.ModalPushed += (sender, e) => Refresh(sender);
                 app.ModalPopped += (sender, e) => Refresh(sender);
@@ -177,7 +181,7 @@ namespace Xamarin.Forms.Headless
 
         static Page OnScreen()
         {
-            var modals = _app.MainPage.Navigation.ModalStack;
+            var modals = _screen.ModalStack;
             return Top(modals.Count > 0 ? modals[modals.Count - 1] : _app.MainPage);
         }
 
@@ -187,7 +191,11 @@ namespace Xamarin.Forms.Headless
             {
                 case Shell shell:
                     if (_watched.Add(shell))
-                        shell.Navigated += (sender, e) => Refresh(_app);
+                        shell.PropertyChanged += (sender, e) =>
+                        {
+                            if (e.PropertyName == nameof(Shell.CurrentState))
+                                Refresh(_app);
+                        };
                     var section = shell.CurrentItem?.CurrentItem;
                     if (section == null)
                         return shell;

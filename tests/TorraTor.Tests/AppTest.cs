@@ -1,10 +1,12 @@
 using System;
 using System.Diagnostics;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using InstituteApi;
 using Plugin.FilePicker;
 using TorraTor;
+using TorraTor.Pages;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Headless;
@@ -68,5 +70,31 @@ namespace TorraTor.Tests
         protected static void Click(string name) => Ui(() => ((IButtonController)Shown.FindByName<Button>(name)).SendClicked());
 
         protected static void Type(string name, string text) => Ui(() => Shown.FindByName<InputView>(name).Text = text);
+
+        protected static bool Alerted(string message) => HeadlessPlatform.Alerts.Any(a => a.Message == message);
+
+        /// <summary>
+        /// Signs in through the sign-in form and waits for home.
+        /// </summary>
+        protected void SignIn(string code = "st1001", string password = "pass1001", bool remember = false)
+        {
+            Start();
+            WaitForPage<LoginPage>();
+            WaitFor(() => Api.Requests.Any(r => r.StartsWith("GET api/Public/ValidateAppVersion")), "the version check");
+            Type("txtStudentCode", code);
+            Type("txtPassword", password);
+            Ui(() => Shown.FindByName<Xamarin.Forms.Switch>("swRememberMe").IsToggled = remember);
+            Click("btnLogin");
+            WaitForPage<HomePage>();
+        }
+
+        /// <summary>
+        /// Taps the flyout item with this title.
+        /// </summary>
+        protected static void OpenMenu(string title) => Ui(() =>
+        {
+            var content = Shell.Current.Items.SelectMany(item => item.Items).SelectMany(section => section.Items).Single(c => c.Title == title);
+            ((IShellController)Shell.Current).OnFlyoutItemSelected(content);
+        });
     }
 }

@@ -4,7 +4,7 @@ using Xamarin.Forms.Xaml;
 namespace TorraTor.Controls
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class FlyoutHeader : ContentPage
+    public partial class FlyoutHeader : ContentView
     {
         /// <summary>
         /// All content is defined in the XAML. The code-behind only loads it.

@@ -36,9 +36,8 @@ namespace TorraTor.Pages
       SecureStorage.Remove("latestMessageId"); 
       App._CurrentUser = null; 
 
-      // Clear runs before nulling, so this throws if the list is already null, such as on a second
-      // sign-out.
-      App._studentClasses.Clear(); 
+      // The list is null for a student without classes and on a second sign-out.
+      App._studentClasses?.Clear(); 
       App._studentClasses = null; 
 
       // The page is removed before the login page is pushed modally, so going back cannot return
