@@ -32,6 +32,9 @@ namespace TorraTor.Tests
             Connectivity.NetworkAccess = NetworkAccess.Internet;
             HeadlessPlatform.AcceptAlerts = true;
             CrossFilePicker.Current.ChosenPath = null;
+            // A new process on the phone; here the app's statics outlive the test before.
+            App._CurrentUser = null;
+            App._studentClasses = null;
         }
 
         public Task DisposeAsync() => Api.StopAsync();
@@ -67,7 +70,15 @@ namespace TorraTor.Tests
 
         protected static string Text(string name) => Ui(() => Shown.FindByName<Label>(name).Text);
 
-        protected static void Click(string name) => Ui(() => ((IButtonController)Shown.FindByName<Button>(name)).SendClicked());
+        protected static void Click(string name) => Ui(() => ((IButtonController)Shown.FindByName<Element>(name)).SendClicked());
+
+        /// <summary>
+        /// Clicks a button in a row of a ListView, as the renderer builds the row from its template.
+        /// </summary>
+        protected static void ClickInRow(string list, int row, string button) => Ui(() =>
+            ((IButtonController)Shown.FindByName<ListView>(list).TemplatedItems[row].FindByName<Element>(button)).SendClicked());
+
+        protected static void PullToRefresh(string refreshView) => Ui(() => Shown.FindByName<RefreshView>(refreshView).IsRefreshing = true);
 
         protected static void Type(string name, string text) => Ui(() => Shown.FindByName<InputView>(name).Text = text);
 
@@ -86,6 +97,16 @@ namespace TorraTor.Tests
             Ui(() => Shown.FindByName<Xamarin.Forms.Switch>("swRememberMe").IsToggled = remember);
             Click("btnLogin");
             WaitForPage<HomePage>();
+        }
+
+        /// <summary>
+        /// Opens the options of the class in this row of home's list, once the list is loaded.
+        /// </summary>
+        protected static ClassOptionsPage OpenClassOptions(int row)
+        {
+            WaitFor(() => Find<ListView>("lstClasses").ItemsSource != null, "home's classes");
+            ClickInRow("lstClasses", row, "btnOptions");
+            return WaitForPage<ClassOptionsPage>();
         }
 
         /// <summary>
