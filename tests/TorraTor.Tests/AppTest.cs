@@ -78,6 +78,19 @@ namespace TorraTor.Tests
         protected static void ClickInRow(string list, int row, string button) => Ui(() =>
             ((IButtonController)Shown.FindByName<ListView>(list).TemplatedItems[row].FindByName<Element>(button)).SendClicked());
 
+        /// <summary>
+        /// Clicks a button in an item of a CollectionView, as the renderer builds the item from its template.
+        /// </summary>
+        protected static void ClickInItem(string collection, int index, string button) => Ui(() =>
+        {
+            var view = Shown.FindByName<CollectionView>(collection);
+            var item = (View)view.ItemTemplate.CreateContent();
+            item.BindingContext = view.ItemsSource.Cast<object>().ElementAt(index);
+            ((IButtonController)item.FindByName<Element>(button)).SendClicked();
+        });
+
+        protected static void Back() => Ui(() => Shell.Current.SendBackButtonPressed());
+
         protected static void PullToRefresh(string refreshView) => Ui(() => Shown.FindByName<RefreshView>(refreshView).IsRefreshing = true);
 
         protected static void Type(string name, string text) => Ui(() => Shown.FindByName<InputView>(name).Text = text);

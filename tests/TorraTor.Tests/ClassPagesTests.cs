@@ -25,7 +25,7 @@ namespace TorraTor.Tests
             Assert.Equal("2", Badge("bdgReceivedFiles"));
             Assert.True(IsVisible("btnValidateSession") && IsVisible("btnSendFile") && IsVisible("btnChatRoom"));
 
-            Ui(() => Shell.Current.SendBackButtonPressed());
+            Back();
             WaitForPage<HomePage>();
             OpenClassOptions(0);
             Assert.Equal("3", Badge("bdgChatRoom"));
