@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Threading;
@@ -88,6 +89,9 @@ namespace TorraTor.Tests
             item.BindingContext = view.ItemsSource.Cast<object>().ElementAt(index);
             ((IButtonController)item.FindByName<Element>(button)).SendClicked();
         });
+
+        protected static IEnumerable<Element> Descendants(Element element) =>
+            ((IElementController)element).LogicalChildren.SelectMany(child => Descendants(child).Prepend(child));
 
         protected static void Back() => Ui(() => Shell.Current.SendBackButtonPressed());
 
