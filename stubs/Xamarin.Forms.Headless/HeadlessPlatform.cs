@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
 using System.Threading;
+using System.Threading.Tasks;
 using Xamarin.Forms.Internals;
 
 namespace Xamarin.Forms.Headless
@@ -191,11 +192,17 @@ namespace Xamarin.Forms.Headless
             {
                 case Shell shell:
                     if (_watched.Add(shell))
+                    {
                         shell.PropertyChanged += (sender, e) =>
                         {
                             if (e.PropertyName == nameof(Shell.CurrentState))
                                 Refresh(_app);
                         };
+                        // As the renderer's page transition, a push or pop ends on a later turn of the
+                        // main loop; the page being popped stays in the Shell until then.
+                        foreach (var shellSection in shell.Items.SelectMany(item => item.Items))
+                            ((IShellSectionController)shellSection).NavigationRequested += (sender, e) => e.Task = NextTurn();
+                    }
                     var section = shell.CurrentItem?.CurrentItem;
                     if (section == null)
                         return shell;
@@ -212,6 +219,13 @@ namespace Xamarin.Forms.Headless
                 default:
                     return page;
             }
+        }
+
+        static Task<bool> NextTurn()
+        {
+            var done = new TaskCompletionSource<bool>();
+            Post(() => done.SetResult(true));
+            return done.Task;
         }
 
         static IEnumerable<Element> Descendants(Element element)

@@ -48,14 +48,13 @@ namespace TorraTor.Pages
             Navigation.PushAsync(new RegisterClassDetailPage(e.Item as ListView_ClassInfo));
         }
 
-        private void BtnManualSearch_Clicked(object sender, EventArgs e)
+        private async void BtnManualSearch_Clicked(object sender, EventArgs e)
         {
-            // Both pops are needed: they leave the two pages below this one so the RegisterPage
-            // pushed next lands on the earlier stack.
-            Navigation.PopAsync();
-            Navigation.PopAsync();
-
-            Navigation.PushAsync(new RegisterPage(true));
+            // The manual search takes the place of this page and of the RegisterPage below it, so it
+            // lands on the earlier stack. It is pushed first: a page popped off the stack can't push.
+            await Navigation.PushAsync(new RegisterPage(true));
+            Navigation.RemovePage(Navigation.NavigationStack[Navigation.NavigationStack.Count - 3]);
+            Navigation.RemovePage(this);
         }
     }
 }
