@@ -165,7 +165,7 @@ namespace Xamarin.Forms.Headless
             {
                 _refreshPosted = false;
                 var shown = OnScreen();
-                if (shown == CurrentPage || _app == null)
+                if (shown == CurrentPage)
                     return;
                 var before = CurrentPage;
                 CurrentPage = shown;

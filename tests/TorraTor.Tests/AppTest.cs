@@ -6,7 +6,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using InstituteApi;
 using Plugin.FilePicker;
-using TorraTor;
 using TorraTor.Pages;
 using Xamarin.Essentials;
 using Xamarin.Forms;

@@ -5,7 +5,6 @@ using TorraTor.Codes;
 using TorraTor.Pages;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using Xamarin.Forms.Headless;
 using Xunit;
 
 namespace TorraTor.Tests

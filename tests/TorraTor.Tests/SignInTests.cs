@@ -3,7 +3,6 @@ using TorraTor.Controls;
 using TorraTor.Pages;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using Xamarin.Forms.Headless;
 using Xunit;
 
 namespace TorraTor.Tests
