@@ -167,7 +167,7 @@ namespace TorraTor.Tests
             Assert.Contains(Api.Data.Mails, m => m.MailMessageId == 2);
             HeadlessPlatform.AcceptAlerts = true;
             ClickInRow("lstReceivedFiles", 0, "btnDelete");
-            WaitFor(() => Ui(() => Find<ListView>("lstReceivedFiles").ItemsSource.Cast<MailMessageViewModel>().Count()) == 1, "the list without the mail");
+            WaitFor(() => Rows("lstReceivedFiles") == 1, "the list without the mail");
             Assert.DoesNotContain(Api.Data.Mails, m => m.MailMessageId == 2);
         }
 
