@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using Syncfusion.XForms.BadgeView;
 using TorraTor.Models;
 using TorraTor.Pages;
@@ -31,6 +32,19 @@ namespace TorraTor.Tests
             Assert.Equal(("See you tonight", "#155724"), (Messages()[4].ChatMsg, Messages()[4].TextColor));
             Assert.Contains(Api.Data.Chats, c => c.ChatMsg == "See you tonight" && c.StudentId == 1001);
 
+            // Two sends before either fetch returns: each message is listed once.
+            Ui(() =>
+            {
+                foreach (var text in new[] { "First", "Second" })
+                {
+                    Shown.FindByName<Editor>("txtMsg").Text = text;
+                    ((IButtonController)Shown.FindByName<Element>("btnSend")).SendClicked();
+                }
+            });
+            WaitFor(() => Messages().Count >= 7, "both messages");
+            Thread.Sleep(1000);
+            Assert.Equal(new[] { "See you tonight", "First", "Second" }, Messages().Skip(4).Select(m => m.ChatMsg));
+
             ClickInItem("lstChat", 2, "btnSpeech");
             WaitFor(() => Requests.Made.Contains("TextToSpeech Please read page 12 before the next session"), "the speech");
 
@@ -40,7 +54,7 @@ namespace TorraTor.Tests
         }
 
         [Fact]
-        public void ABlankMessageIsNotSentAndAnotherStudentsMessageArrivesWithinFiveSeconds()
+        public void ABlankMessageIsNotSentAndAnotherStudentsMessageArrivesWithinFiveSecondsOfComingBack()
         {
             SignIn();
             OpenClassOptions(0);
@@ -52,6 +66,14 @@ namespace TorraTor.Tests
             Click("btnSend");
             Assert.DoesNotContain(Api.Requests, r => r.Contains("SetChatMsg"));
 
+            // On another tab the room fetches nothing; back on it, it fetches again.
+            OpenMenu("امکانات");
+            WaitForPage<ToolsPage>();
+            var fetches = Api.Requests.Count(r => r.Contains("GetChatMsgs"));
+            Thread.Sleep(6000);
+            Assert.Equal(fetches, Api.Requests.Count(r => r.Contains("GetChatMsgs")));
+            OpenMenu("خانه");
+            WaitForPage<ChatRoomPage>();
             Api.Change(d => d.Chats.Add(new InstituteApi.Chat { ChatId = 9, ClassId = 502, StudentId = 1002, SenderName = "رضا احمدی", SendDate = DateTime.Now, ChatMsg = "Is the class online tonight?" }));
             WaitFor(() => Messages().Count == 5, "the new message");
             Assert.Equal(("Is the class online tonight?", "#0c5460"), (Messages()[4].ChatMsg, Messages()[4].TextColor));

@@ -55,6 +55,15 @@ namespace TorraTor.Tests
             Assert.Equal(new[] { "Class Activity", "9.50", "10", "Midterm", "27.00", "30", "Final", "52.50", "60", "Total :", "89.00", "100" }, Cells("grdMainGrades"));
             Assert.Equal(new[] { "Extra Reading", "4.00", "5" }, Cells("grdSundryGrades"));
             Assert.Equal("استاد:مریم کریمی", Text("lblTeacherName"));
+
+            // Back from another tab, the page lists each grade once, with the one added meanwhile.
+            Api.Change(d => d.Grades.Add(new InstituteApi.Grade { StudentId = 1001, ClassId = 501, Type = "Sundry", ActionId = 5, ActionName = "Presentation", MaxScore = 5, Score = 5 }));
+            OpenMenu("امکانات");
+            WaitForPage<ToolsPage>();
+            OpenMenu("خانه");
+            WaitForPage<GradesPage>();
+            WaitFor(() => Cells("grdSundryGrades").SequenceEqual(new[] { "Extra Reading", "4.00", "5", "Presentation", "5.00", "5" }), "the grades once");
+            Assert.Equal(12, Cells("grdMainGrades").Length);
         }
 
         [Fact]

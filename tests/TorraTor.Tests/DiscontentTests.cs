@@ -35,13 +35,13 @@ namespace TorraTor.Tests
         }
 
         [Fact]
-        public void AShortTextABadEmailOrAPhoneThatIsNoMobileIsRefused()
+        public void AShortTextABadEmailOrAPhoneThatIsNoMobileIsRefusedAndAHomePhoneCanBeCorrected()
         {
-            // This student has only a home phone, which is prefilled and locked.
+            // This student has only a home phone, a landline: it is prefilled and left open.
             SignIn("st1002", "pass1002");
             OpenDiscontents();
             Assert.Equal("02144556677", Find<Entry>("txtPhoneNumber").Text);
-            Assert.False(Find<Entry>("txtPhoneNumber").IsEnabled);
+            Assert.True(Find<Entry>("txtPhoneNumber").IsEnabled);
 
             Type("txtDiscontent", "کلاس شلوغ است");
             Click("btnSend");
@@ -54,6 +54,11 @@ namespace TorraTor.Tests
             WaitFor(() => HeadlessPlatform.Alerts.Count(a => a.Message == "لطفاً اطلاعات را کامل وارد نمایید") == 3, "three refusals");
             Assert.True(IsVisible("mainLayout"));
             Assert.DoesNotContain(Api.Requests, r => r.Contains("PostDiscontent"));
+
+            Type("txtPhoneNumber", "09121112233");
+            Click("btnSend");
+            WaitFor(() => Api.Data.Discontents.Count == 1, "the complaint");
+            Assert.Equal("09121112233", Api.Data.Discontents.Single().Phone);
         }
 
         [Fact]

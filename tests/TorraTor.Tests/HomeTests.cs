@@ -36,12 +36,14 @@ namespace TorraTor.Tests
         }
 
         [Fact]
-        public void AStudentWithoutClassesIsToldSo()
+        public void AStudentWithoutClassesOrPhotoIsToldSo()
         {
+            Api.Change(d => d.Students.Single(s => s.UserId == 1003).PicUrl = null);
             SignIn("st1003", "pass1003");
 
+            Assert.Null(Ui(() => Find<Image>("imgUser").Source));
             WaitFor(() => Text("lblClassesCount") == "شما در هیچ کلاسی ثبت نام نکرده اید", "the no-class text");
-            Assert.False(IsVisible("lstExams"));
+            WaitFor(() => !IsVisible("lstExams"), "the exams");
             WaitFor(() => !IsVisible("lblPersonalMessages"), "the message count");
             Assert.False(IsVisible("lblReceivedFiles"));
             Assert.Empty(Notifications.Scheduled);

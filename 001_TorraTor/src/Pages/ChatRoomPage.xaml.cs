@@ -24,6 +24,10 @@ namespace TorraTor.Pages
         /// newer messages.
         /// </summary>
         long _latestChatId;
+        /// <summary>
+        /// Counts the pollings started; a polling ends once the page is left or a later one starts.
+        /// </summary>
+        int _timerRun;
 
         public ChatRoomPage(int classId)
         {
@@ -42,18 +46,32 @@ namespace TorraTor.Pages
 
             // Clears the unread counter for this class once the room is opened.
             cls.NewChatMsgs = 0;
+        }
 
-            // Returning true keeps the timer running every 5 seconds, even after the page is left.
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            var run = ++_timerRun;
+            // Fetches newer messages every 5 seconds while the page is shown.
             Device.StartTimer(TimeSpan.FromSeconds(5), () =>
             {
+                if (run != _timerRun)
+                    return false;
                 RefreshChatList();
                 return true;
             });
         }
 
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            // Ends the polling; appearing again starts a new one.
+            _timerRun++;
+        }
+
         /// <summary>
         /// async void, so callers cannot await it; a timer tick and a send can fetch at the same
-        /// time.
+        /// time, so messages that an earlier fetch already listed are skipped.
         /// </summary>
         private async void RefreshChatList()
         {
@@ -61,7 +79,7 @@ namespace TorraTor.Pages
             
             if (chats.Count > 0)
             {
-                foreach (var item in chats) //Show different colors for the current user's own messages
+                foreach (var item in chats.Where(c => c.ChatId > _latestChatId)) //Show different colors for the current user's own messages
                 {
                     if (item.StudentId == App._CurrentUser.UserId)
                     {
@@ -79,7 +97,7 @@ namespace TorraTor.Pages
                     _ChatList.Add(item);
                 }
 
-                // Taken after appending, so _latestChatId moves to the last message of this batch.
+                // Taken after appending, so _latestChatId moves to the newest message listed.
                 var latestChat = _ChatList[_ChatList.Count - 1];
                 lstChat.ScrollTo(_ChatList.Count - 1, position: ScrollToPosition.MakeVisible, animate: true);
 

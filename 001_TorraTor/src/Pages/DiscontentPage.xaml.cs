@@ -27,17 +27,18 @@ namespace TorraTor.Pages
                 // below throws.
                 App._StudentExtraInfo = Task.Run(()=> ApiServices.GetStudentExtraInfo()).Result;
             }
-            // Mobile takes precedence over HomePhone; a prefilled number is locked so the sent
-            // phone matches the profile. With neither set, the field stays editable.
+            // Mobile takes precedence over HomePhone; a prefilled mobile number is locked so the sent
+            // phone matches the profile. One that is no mobile number (a landline) would never pass
+            // the send's check, so it stays editable, as does the field with neither set.
             if (!string.IsNullOrEmpty(App._StudentExtraInfo.Mobile))
             {
                 txtPhoneNumber.Text = App._StudentExtraInfo.Mobile;
-                txtPhoneNumber.IsEnabled = false;
+                txtPhoneNumber.IsEnabled = !PublicTools.IsMobileNumber(txtPhoneNumber.Text);
             }
             else if (!string.IsNullOrEmpty(App._StudentExtraInfo.HomePhone))
             {
                 txtPhoneNumber.Text = App._StudentExtraInfo.HomePhone;
-                txtPhoneNumber.IsEnabled = false;
+                txtPhoneNumber.IsEnabled = !PublicTools.IsMobileNumber(txtPhoneNumber.Text);
             }
         }
 

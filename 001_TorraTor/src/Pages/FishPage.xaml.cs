@@ -61,18 +61,17 @@ namespace TorraTor.Pages
                 lblCost.Text = "قابل پرداخت:" + classInfo.Cost.ToString("###,##0");
                 
                 lblDiscountDesc.IsVisible = true;
-            	lblDiscount2.IsVisible = true;
+            	lblDiscount1.IsVisible = true;
                 lblFirstCost.IsVisible = true;
 
                 if (regInfo.Discount > 0)
                 {
                     lblDiscount2.Text = "تخفیف ثبت نام:" + regInfo.Discount.ToString("###,##0");
                     lblMustPay.Text =  "مانده:" + (classInfo.Cost - regInfo.Discount).ToString("###,##0");
+                    lblDiscount2.IsVisible = lblMustPay.IsVisible = true;
                 }
                 else
                 {
-                    // Hiding these labels is never undone, so if the page appears again after a
-                    // registration discount is added, they stay hidden.
                     lblDiscount2.IsVisible = false;
                     lblMustPay.IsVisible = false;
                 }
@@ -94,6 +93,7 @@ namespace TorraTor.Pages
                 {
                     lblDiscount2.Text = "تخفیف ثبت نام:" + regInfo.Discount.ToString("###,##0");
                     lblMustPay.Text = "قابل پرداخت:" + (classInfo.Cost - regInfo.Discount).ToString("###,##0");
+                    lblDiscount2.IsVisible = lblMustPay.IsVisible = true;
                 }
                 else
                 {

@@ -2,7 +2,6 @@ using TorraTor.Models;
 using TorraTor.Services;
 using System;
 using System.Linq;
-using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -27,8 +26,16 @@ namespace TorraTor.Pages
                 return false;
         }
         /// <summary>
-        /// Each call appends new rows to the grids without removing the earlier ones, so appearing
-        /// a second time adds the data a second time.
+        /// Removes the rows of an earlier appearance, keeping the header and the line in rows 0 and 1.
+        /// </summary>
+        void ClearDataRows(Grid grid)
+        {
+            foreach (var child in grid.Children.Where(c => Grid.GetRow(c) > 1).ToList())
+                grid.Children.Remove(child);
+        }
+
+        /// <summary>
+        /// Each call reloads the grades and replaces the rows of the earlier appearance.
         /// </summary>
         protected override async void OnAppearing()
         {
@@ -58,6 +65,7 @@ namespace TorraTor.Pages
             else
             {
                 grdMainGrades.IsVisible = true;
+                ClearDataRows(grdMainGrades);
 
                 int i = 1;
                 decimal tscore = 0;
@@ -90,7 +98,7 @@ namespace TorraTor.Pages
                 // The sundry grades are fetched only when main grades exist. With no main grades,
                 // both grids stay hidden and lblSundryGrades shows the "no grades" message
                 // instead.
-                var sundryGrades = Task.Run(async () => await ApiServices.SundryGradesAsync(_ClassId)).Result;
+                var sundryGrades = await ApiServices.SundryGradesAsync(_ClassId);
                 if (sundryGrades.Count == 0)
                 {
                     lblSundryGrades.IsVisible = false;
@@ -100,6 +108,7 @@ namespace TorraTor.Pages
                 {
                     lblSundryGrades.IsVisible = true;
                     grdSundryGrades.IsVisible = true;
+                    ClearDataRows(grdSundryGrades);
                     // i is reset so the sundry rows also begin at row 2, under that grid's own
                     // header and separator.
                     i = 1;

@@ -35,7 +35,8 @@ namespace TorraTor.Pages
 			};
 
 			Title = App._CurrentUser.FullName;
-			imgUser.Source = ImageSource.FromUri(new Uri(App._CurrentUser.PicUrl));
+			if (!string.IsNullOrEmpty(App._CurrentUser.PicUrl))
+				imgUser.Source = ImageSource.FromUri(new Uri(App._CurrentUser.PicUrl));
 			lblStCode.Text = "کد دانشجویی : " + App._CurrentUser.Username;
 		}
 

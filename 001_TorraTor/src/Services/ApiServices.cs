@@ -43,7 +43,7 @@ namespace TorraTor.Services
                 UserDataViewModel usr = await response.Content.ReadAsAsync<UserDataViewModel>();
                 if (usr != null)
                 {
-                    usr.PicUrl = usr.PicUrl.Replace("~/", App._BaseApiUrl + "EvvomexFtpRoot/");
+                    usr.PicUrl = usr.PicUrl?.Replace("~/", App._BaseApiUrl + "EvvomexFtpRoot/");
                     usr.Password = password;
                 }
                 return usr;
