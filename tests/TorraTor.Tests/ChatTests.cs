@@ -37,8 +37,8 @@ namespace TorraTor.Tests
             {
                 foreach (var text in new[] { "First", "Second" })
                 {
-                    Shown.FindByName<Editor>("txtMsg").Text = text;
-                    ((IButtonController)Shown.FindByName<Element>("btnSend")).SendClicked();
+                    Type("txtMsg", text);
+                    Click("btnSend");
                 }
             });
             WaitFor(() => Messages().Count >= 7, "both messages");
