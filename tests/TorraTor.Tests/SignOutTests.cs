@@ -13,7 +13,7 @@ namespace TorraTor.Tests
         public void SigningOutForgetsTheStudentAndShowsTheSignInPage()
         {
             SignIn(remember: true);
-            WaitFor(() => SecureStorage.GetAsync("latestMessageId").Result != null, "home's counts");
+            WaitFor(() => Api.Requests.Count(r => r.StartsWith("GET api/AppMessages/GetUserAppMessagesCount")) == 1, "home's counts");
 
             OpenMenu("خروج");
             WaitForPage<LogOffPage>();
@@ -34,6 +34,7 @@ namespace TorraTor.Tests
             Ui(() => Shown.FindByName<Switch>("swRememberMe").IsToggled = true);
             Click("btnLogin");
             WaitFor(() => Shown is HomePage && Shown.Title == "نیما رستمی", "the other student's home");
+            WaitFor(() => Api.Requests.Count(r => r.StartsWith("GET api/AppMessages/GetUserAppMessagesCount")) == 2, "the other student's counts");
             OpenMenu("خروج");
             WaitForPage<LogOffPage>();
             WaitFor(() => Find<Button>("btnLogOff").IsEnabled, "the sign-out button");
