@@ -1,6 +1,6 @@
 // The start: does the Android head's part (Forms.Init, the platform's DependencyService classes,
 // LoadApplication(new App())) on the headless platform, and no more.
-// Start: dotnet run --project 003_TorraTorHost -- http://127.0.0.1:5080/
+// Start: dotnet run --project TorraTorHost -- http://127.0.0.1:5080/
 using System.Threading;
 using TorraTor;
 using TorraTor.Codes;
