@@ -48,7 +48,7 @@ namespace TorraTor.Models
         /// <summary>
         /// Uses the same test as DiscountStr, so visibility matches non-empty discount text.
         /// </summary>
-        public bool DiscountVisivle
+        public bool DiscountVisible
         {
             get
             {

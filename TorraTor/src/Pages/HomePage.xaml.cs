@@ -22,7 +22,7 @@ namespace TorraTor.Pages
 		private int _unreadMsg;
 		private int _newReceivedFile;
 
-		private bool _isFirstApearing = true;
+		private bool _isFirstAppearing = true;
 
 		public HomePage()
 		{
@@ -125,7 +125,7 @@ namespace TorraTor.Pages
 				lblPersonalMessages.Text = "شما " + unreadMsg.ToString() + " پیام خوانده نشده دارید";
 			}
 
-			if (unreadMsg != _unreadMsg || newReceivedFiles != _newReceivedFile && _isFirstApearing)
+			if (unreadMsg != _unreadMsg || newReceivedFiles != _newReceivedFile && _isFirstAppearing)
 			{
 				var title = "آموزشگاه نمونه";
 				var message = $"شما {unreadMsg} پیام خوانده نشده و {newReceivedFiles} ایمیل دریافتی دارید";
@@ -133,7 +133,7 @@ namespace TorraTor.Pages
 
 				_unreadMsg = unreadMsg;
 				_newReceivedFile = newReceivedFiles;
-				_isFirstApearing = false;
+				_isFirstAppearing = false;
 			}
 		}
 

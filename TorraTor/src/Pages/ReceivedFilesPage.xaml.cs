@@ -72,7 +72,7 @@ namespace TorraTor.Pages
             {
 				// The list is reloaded only after the server confirms the delete; on failure the
 				// row stays.
-				if (await ApiServices.DeleteStMailMassage(Convert.ToInt32(((ImageButton)sender).CommandParameter)))
+				if (await ApiServices.DeleteStMailMessage(Convert.ToInt32(((ImageButton)sender).CommandParameter)))
                 {
 					await ShowReceivedFiles();
                 }

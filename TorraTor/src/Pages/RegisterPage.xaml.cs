@@ -60,7 +60,7 @@ namespace TorraTor.Pages
 			}
 
 			BindingContext = this;
-			// Setting SelectedIndex below fires Piker_SelectedIndexChanged; IsBusy makes those
+			// Setting SelectedIndex below fires Picker_SelectedIndexChanged; IsBusy makes those
 			// calls return, so the class list is built once, after every picker has a value.
 			IsBusy = true;
 
@@ -159,7 +159,7 @@ namespace TorraTor.Pages
 		#endregion
 
 		#region Events
-		void Piker_SelectedIndexChanged (object sender, EventArgs e)
+		void Picker_SelectedIndexChanged (object sender, EventArgs e)
 		{
 			if (IsBusy) {
 				return;

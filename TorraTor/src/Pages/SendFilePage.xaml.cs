@@ -198,7 +198,7 @@ namespace TorraTor.Pages
         {
             if (await DisplayAlert("حذف", "آیا از حذف این ایمیل ارسال شده برای استاد اطمینان دارید؟", "بله", "خیر"))
             {
-                if (await ApiServices.DeleteStMailMassage(Convert.ToInt32(((ImageButton)sender).CommandParameter)))
+                if (await ApiServices.DeleteStMailMessage(Convert.ToInt32(((ImageButton)sender).CommandParameter)))
                 {
                     await ShowSentFiles();
                 }

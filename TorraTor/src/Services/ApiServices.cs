@@ -351,9 +351,9 @@ namespace TorraTor.Services
             }
             return null;
         }
-        public static async Task<bool> DeleteStMailMassage(int massageId)
+        public static async Task<bool> DeleteStMailMessage(int messageId)
         {
-            HttpResponseMessage response = await App._webClient.DeleteAsync("api/MailBox/DeleteStMailMassage?massageId=" + massageId);
+            HttpResponseMessage response = await App._webClient.DeleteAsync("api/MailBox/DeleteStMailMassage?massageId=" + messageId);
             if (response.IsSuccessStatusCode)
             {
                 return true;
