@@ -34,13 +34,13 @@ namespace TorraTor.Models
                     // The decimal casts prevent integer division, which would give 0 for any
                     // partial discount.
                     decimal Percent = ((decimal)Discount / (decimal)FirstCost) * 100;
-                    string Disccnt = "تخفیف: " + Discount.ToString("###,##0") + " ریال معادل " + Percent.ToString("#0.##") + "%";
+                    string DiscountText = "تخفیف: " + Discount.ToString("###,##0") + " ریال معادل " + Percent.ToString("#0.##") + "%";
                     if (!string.IsNullOrEmpty(DiscountDesc))
                     {
-                        Disccnt += "\nبابت: " + DiscountDesc;
+                        DiscountText += "\nبابت: " + DiscountDesc;
                     }
-                    Disccnt += "\nقابل پرداخت: " + Cost.ToString("###,##0") + " ریال";
-                    return (Disccnt);
+                    DiscountText += "\nقابل پرداخت: " + Cost.ToString("###,##0") + " ریال";
+                    return (DiscountText);
                 }
                 else { return (""); }
             }

@@ -68,8 +68,8 @@ namespace TorraTor.Pages
                 ClearDataRows(grdMainGrades);
 
                 int i = 1;
-                decimal tscore = 0;
-                decimal tamax = 0;
+                decimal totalScore = 0;
+                decimal totalMaxScore = 0;
 
                 foreach (var item in mainGrades)
                 {
@@ -79,21 +79,21 @@ namespace TorraTor.Pages
                     grdMainGrades.Children.Add(new Label { Text = item.MaxScore.ToString(), HorizontalOptions = LayoutOptions.Center, FontFamily = "Arial" }, 2, i);
                     // The totals are plain sums over the main grades only. Scores 4.5 and 7 out of
                     // 5 and 10 give 11.50 out of 15.
-                    tscore = tscore + item.Score;
-                    tamax = tamax + item.MaxScore;
+                    totalScore = totalScore + item.Score;
+                    totalMaxScore = totalMaxScore + item.MaxScore;
                 }
                 // A separator row spanning all three columns goes under the last grade, and the
                 // totals row follows it. With three grades, the grades sit in rows 2–4, the line
                 // in row 5 and the totals in row 6.
                 i++;
-                BoxView bw1 = new BoxView { VerticalOptions = LayoutOptions.Center, HeightRequest = 1, Color = Color.Black };
-                grdMainGrades.Children.Add(bw1, 0, i);
-                Grid.SetColumnSpan(bw1, 3);
+                BoxView separator = new BoxView { VerticalOptions = LayoutOptions.Center, HeightRequest = 1, Color = Color.Black };
+                grdMainGrades.Children.Add(separator, 0, i);
+                Grid.SetColumnSpan(separator, 3);
 
                 i++;
                 grdMainGrades.Children.Add(new Label { Text = "Total :", HorizontalOptions = LayoutOptions.Start, FontFamily = "Arial", FontAttributes = FontAttributes.Bold }, 0, i);
-                grdMainGrades.Children.Add(new Label { Text = tscore.ToString("0.00"), HorizontalOptions = LayoutOptions.Center, FontFamily = "Arial", FontAttributes = FontAttributes.Bold }, 1, i);
-                grdMainGrades.Children.Add(new Label { Text = tamax.ToString(), HorizontalOptions = LayoutOptions.Center, FontFamily = "Arial", FontAttributes = FontAttributes.Bold }, 2, i);
+                grdMainGrades.Children.Add(new Label { Text = totalScore.ToString("0.00"), HorizontalOptions = LayoutOptions.Center, FontFamily = "Arial", FontAttributes = FontAttributes.Bold }, 1, i);
+                grdMainGrades.Children.Add(new Label { Text = totalMaxScore.ToString(), HorizontalOptions = LayoutOptions.Center, FontFamily = "Arial", FontAttributes = FontAttributes.Bold }, 2, i);
 
                 // The sundry grades are fetched only when main grades exist. With no main grades,
                 // both grids stay hidden and lblSundryGrades shows the "no grades" message

@@ -33,8 +33,8 @@ namespace TorraTor.Pages
 			stkMessages.Children.Clear();
 			for (int i = 0; i < msgList.Count; i++)
 			{
-				StackLayout k = new StackLayout();
-				 Frame f = new Frame()
+				StackLayout card = new StackLayout();
+				 Frame frame = new Frame()
 				{
 					Margin = new Thickness(0, 3),
 					Padding = new Thickness(10),
@@ -43,25 +43,25 @@ namespace TorraTor.Pages
 					HasShadow = true,
 					CornerRadius=4
 				};
-				k.Children.Add(f);
-				StackLayout st = new StackLayout()
+				card.Children.Add(frame);
+				StackLayout content = new StackLayout()
 				{
 					Orientation=StackOrientation.Vertical
 				};
-				f.Content = st;
-				Label l = new Label()
+				frame.Content = content;
+				Label lblTitle = new Label()
 				{
 					Text = msgList[i].MessageTitle,
 					TextColor=Color.FromHex("0c5460")
 				};
-				Label t = new Label(){ TextColor=Color.FromHex("383d41") };
+				Label lblText = new Label(){ TextColor=Color.FromHex("383d41") };
 				msgList[i].MessageText = msgList[i].MessageText.Replace("\r\n", " \r\n") + " ";
 				if (msgList[i].MessageText.Contains("http"))
 				{
 					FormattedString fs = new FormattedString();
-					t.FormattedText = fs;
+					lblText.FormattedText = fs;
 					int index = 0;
-					int instancesLength = msgList[i].MessageText.Length;
+					int textLength = msgList[i].MessageText.Length;
 					int indexOf = msgList[i].MessageText.IndexOf("http", index);
 					while (indexOf >= 0)
 					{
@@ -74,7 +74,7 @@ namespace TorraTor.Pages
 						// With no space after the link, the link runs to the end of the text.
 						if (endIndex == -1)
 						{
-							endIndex = instancesLength;
+							endIndex = textLength;
 						}
 						string url = msgList[i].MessageText.Substring(indexOf, endIndex - indexOf);
 						HyperlinkSpan hs = new HyperlinkSpan()
@@ -91,35 +91,35 @@ namespace TorraTor.Pages
 					}
 					// Text left after the last link becomes plain text. When the text ends with a
 					// link, index passes the length and nothing is added.
-					if (index < instancesLength)
+					if (index < textLength)
 					{
 						Span span = new Span()
 						{
-							Text = msgList[i].MessageText.Substring(index, instancesLength - index)
+							Text = msgList[i].MessageText.Substring(index, textLength - index)
 						};
 						fs.Spans.Add(span);
 					}
 				}
 				else
 				{
-					t.Text = msgList[i].MessageText;
+					lblText.Text = msgList[i].MessageText;
 				}
 
-				st.Children.Add(l);
-				st.Children.Add(t);
+				content.Children.Add(lblTitle);
+				content.Children.Add(lblText);
 
-				StackLayout ds = new StackLayout()
+				StackLayout footer = new StackLayout()
 				{
 					Orientation = StackOrientation.Horizontal
 				};
-				Label d = new Label()
+				Label lblSender = new Label()
 				{
 					Text = msgList[i].SenderName,
 					StyleId="text-smallmuted",
 					FontSize=12,
 					HorizontalOptions=LayoutOptions.StartAndExpand
 				};
-				Label dt = new Label()
+				Label lblDate = new Label()
 				{
 					Text = msgList[i].CreatedOnSh,
 					StyleId="text-smallmuted",
@@ -127,10 +127,10 @@ namespace TorraTor.Pages
 					FlowDirection=FlowDirection.RightToLeft,
 					HorizontalTextAlignment=TextAlignment.Start
 				};
-				ds.Children.Add(d);
-				ds.Children.Add(dt);
-				st.Children.Add(ds);
-				stkMessages.Children.Add(k);
+				footer.Children.Add(lblSender);
+				footer.Children.Add(lblDate);
+				content.Children.Add(footer);
+				stkMessages.Children.Add(card);
 			}
 
 			if (msgList.Count > 0)

@@ -34,11 +34,11 @@ namespace TorraTor.Pages
 
         private async void LstNews_ItemTapped(object sender, ItemTappedEventArgs e)
         {
-            var ns = e.Item as SimpleEvvomexNew;
-            var newsId = ns.NewsId;
+            var news = e.Item as SimpleEvvomexNew;
+            var newsId = news.NewsId;
             // The tapped entry's id is appended to the base API URL.
-            var connUrl = App._BaseApiUrl + "News/m/" + newsId.ToString();
-            await Navigation.PushAsync(new WebViewerPage(connUrl, "اطلاعیه ها و زمانبندی کلاسها"));
+            var newsUrl = App._BaseApiUrl + "News/m/" + newsId.ToString();
+            await Navigation.PushAsync(new WebViewerPage(newsUrl, "اطلاعیه ها و زمانبندی کلاسها"));
         }
 
         private async void RefreshV_Refreshing(object sender, EventArgs e)

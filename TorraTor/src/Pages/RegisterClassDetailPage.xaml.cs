@@ -36,17 +36,17 @@ namespace TorraTor.Pages
             lblDiscountStr.Text = selectedClass.DiscountStr;
             // Runs the async call on a pool thread and blocks on Result, so the constructor waits
             // for the discount percent before building the amounts.
-            double _DiscountPercent = Task.Run(async () => await ApiServices.RegDiscountPercent()).Result;
+            double discountPercent = Task.Run(async () => await ApiServices.RegDiscountPercent()).Result;
             // Class type 39 gets no registration discount. Integer division truncates: cost
             // 1,250,000 at 7.5 percent gives 93,750.
-            int _Discount = selectedClass.ClassTypeID == 39 ? 0 : Convert.ToInt32(selectedClass.Cost * _DiscountPercent) / 100;
-            int _MustPay = selectedClass.Cost - _Discount;
+            int discount = selectedClass.ClassTypeID == 39 ? 0 : Convert.ToInt32(selectedClass.Cost * discountPercent) / 100;
+            int mustPay = selectedClass.Cost - discount;
             // A zero discount hides both the discount and payable lines, leaving only the fee
             // shown.
-            if (_Discount > 0)
+            if (discount > 0)
             {
-                lblDiscount.Text = "تخفیف ثبت نام: " + string.Format("{0:###,##0}", _Discount) + " ریال";
-                lblMustPay.Text = "مبلغ قابل پرداخت: " + string.Format("{0:###,##0}", _MustPay) + " ریال";
+                lblDiscount.Text = "تخفیف ثبت نام: " + string.Format("{0:###,##0}", discount) + " ریال";
+                lblMustPay.Text = "مبلغ قابل پرداخت: " + string.Format("{0:###,##0}", mustPay) + " ریال";
             }
             else { lblDiscount.IsVisible = false; lblMustPay.IsVisible = false; }
 

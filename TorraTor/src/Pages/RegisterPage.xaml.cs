@@ -68,8 +68,8 @@ namespace TorraTor.Pages
 			// example by the parameterless constructor.
 			txtStSex.Text = (App._StudentExtraInfo.StudentSex ? "پسرانه" : "دخترانه");
 
-			List<SimpleKeyValue> _branches = Task.Run (async () => await ApiServices.GetBranchesSimpleInfoAsync ()).Result;
-			pkBranch.ItemsSource = _branches;
+			List<SimpleKeyValue> branches = Task.Run (async () => await ApiServices.GetBranchesSimpleInfoAsync ()).Result;
+			pkBranch.ItemsSource = branches;
 			pkBranch.ItemDisplayBinding = new Binding ("value");
 			if (App._studentClasses != null) {
 				// Branch ids are turned into picker positions by subtracting one, so BranchID 3
@@ -80,18 +80,18 @@ namespace TorraTor.Pages
 				pkBranch.SelectedIndex = 0;
 			}
 
-			List<SimpleKeyValue> _terms = Task.Run (async () => await ApiServices.GetTermsSimpleInfoAsync ()).Result;
-			pkTerm.ItemsSource = _terms;
+			List<SimpleKeyValue> terms = Task.Run (async () => await ApiServices.GetTermsSimpleInfoAsync ()).Result;
+			pkTerm.ItemsSource = terms;
 			pkTerm.ItemDisplayBinding = new Binding ("value");
 			pkTerm.SelectedIndex = 0;
 
-			List<SimpleKeyValue> _departments = Task.Run (async () => await ApiServices.GetDepartmentsSimpleInfoAsync ()).Result;
-			pkDepartment.ItemsSource = _departments;
+			List<SimpleKeyValue> departments = Task.Run (async () => await ApiServices.GetDepartmentsSimpleInfoAsync ()).Result;
+			pkDepartment.ItemsSource = departments;
 			pkDepartment.ItemDisplayBinding = new Binding ("value");
 			pkDepartment.SelectedIndex = 0;
 
-			List<SimpleKeyValue> _pTypes = ApiServices.GetPeriodTypesSimpleInfo ();
-			pkPeriodType.ItemsSource = _pTypes;
+			List<SimpleKeyValue> periodTypes = ApiServices.GetPeriodTypesSimpleInfo ();
+			pkPeriodType.ItemsSource = periodTypes;
 			pkPeriodType.ItemDisplayBinding = new Binding ("value");
 			pkPeriodType.SelectedIndex = 0;
 
@@ -135,14 +135,14 @@ namespace TorraTor.Pages
 			int DepartmentId = department.key;
 
 			var pt = (SimpleKeyValue)pkPeriodType.SelectedItem;
-			int PeriodSize = pt.key;
+			int PeriodTypeId = pt.key;
 
-			List<SimpleKeyValue> _ClassNo = await ApiServices.GetClassNoSimpleInfoConAsync (Sex, OnlineInfo, BranchId, TermId, DepartmentId, PeriodSize);
+			List<SimpleKeyValue> classNoItems = await ApiServices.GetClassNoSimpleInfoConAsync (Sex, OnlineInfo, BranchId, TermId, DepartmentId, PeriodTypeId);
 
 
 			// With no classes the search button is disabled, so BtnSearch_Clicked is not reached
 			// with an empty class picker.
-			if (_ClassNo.Count == 0) {
+			if (classNoItems.Count == 0) {
 				pkClassNo.IsEnabled = false;
 				pkClassNo.Title = "هیچ موردی وجود ندارد";
 				btnSearch.IsEnabled = false;
@@ -150,7 +150,7 @@ namespace TorraTor.Pages
 				pkClassNo.IsEnabled = true;
 				pkClassNo.Title = "";
 				btnSearch.IsEnabled = true;
-				pkClassNo.ItemsSource = _ClassNo;
+				pkClassNo.ItemsSource = classNoItems;
 				pkClassNo.ItemDisplayBinding = new Binding ("value");
 				pkClassNo.SelectedIndex = 0;
 			}
@@ -192,12 +192,12 @@ namespace TorraTor.Pages
 			int DepartmentId = department.key;
 
 			var pt = (SimpleKeyValue)pkPeriodType.SelectedItem;
-			int PeriodSize = pt.key;
+			int PeriodTypeId = pt.key;
 
 			var cn = (SimpleKeyValue)pkClassNo.SelectedItem;
 			int ClassNo = cn.key;
 
-			Navigation.PushAsync (new RegisterClassesPage (Sex, OnlineInfo, BranchId, TermId, DepartmentId, PeriodSize, ClassNo));
+			Navigation.PushAsync (new RegisterClassesPage (Sex, OnlineInfo, BranchId, TermId, DepartmentId, PeriodTypeId, ClassNo));
 		}
 
 		void BtnViewChart_Clicked (object sender, EventArgs e)

@@ -54,15 +54,15 @@ namespace TorraTor.Pages
             {
                 lblFilesList.IsVisible = true;
                 lstSentFiles.IsVisible = true;
-                foreach (var cl in _sentMails)
+                foreach (var mail in _sentMails)
                 {
                     // The display date is computed on the client because the list template binds
                     // to CreatedOnSh.
-                    cl.CreatedOnSh = PublicTools.MiladiToShamsiTime(cl.CreatedOn);
+                    mail.CreatedOnSh = PublicTools.MiladiToShamsiTime(mail.CreatedOn);
                     // The server returns a relative path, so the base API address is prefixed.
                     // This runs on every refresh over a freshly fetched list, so the prefix is not
                     // applied twice.
-                    cl.FileUrl = App._BaseApiUrl + cl.FileUrl;
+                    mail.FileUrl = App._BaseApiUrl + mail.FileUrl;
                 }
                 lstSentFiles.ItemsSource = _sentMails;
             }
@@ -119,7 +119,7 @@ namespace TorraTor.Pages
                 }
             }
 
-            byte[] FileData = null;
+            byte[] fileBytes = null;
             if (_File != null)
             {
                 if (_File.FileName.ToLower().EndsWith(".jpg") ||
@@ -129,7 +129,7 @@ namespace TorraTor.Pages
                     // Only .jpg, .jpeg and .png files are resized, to at most 1200 by 1200; other
                     // files are sent as picked. The 5 MB limit is checked on the original bytes at
                     // pick time, not on the resized result.
-                    FileData = PublicTools.ResizeImageByService(_File.DataArray, 1200, 1200, _File.FilePath);
+                    fileBytes = PublicTools.ResizeImageByService(_File.DataArray, 1200, 1200, _File.FilePath);
                     _File.FileName = _File.FileName.ToLower();
                     _File.FileName = _File.FileName.Replace(".png", ".jpg");
                     // Images are always re-encoded by the resize call, so ".png" and ".jpeg" names
@@ -139,13 +139,13 @@ namespace TorraTor.Pages
                 }
                 else
                 {
-                    FileData = _File.DataArray;
+                    fileBytes = _File.DataArray;
                 }
             }
 
             var mail = new MailMessage()
             {
-                DataBytes = FileData,
+                DataBytes = fileBytes,
                 FileName = _File == null ? "" : _File.FileName,
                 Subject = txtSubject.Text,
                 Body = txtBody.Text,

@@ -79,8 +79,8 @@ namespace TorraTor.Services
                 ).ConfigureAwait(false);
             if (response.IsSuccessStatusCode)
             {
-                List<ListView_ClassInfo> book = await response.Content.ReadAsAsync<List<ListView_ClassInfo>>();
-                return book;
+                List<ListView_ClassInfo> classes = await response.Content.ReadAsAsync<List<ListView_ClassInfo>>();
+                return classes;
             }
             return null;
         }
@@ -114,8 +114,8 @@ namespace TorraTor.Services
                 ).ConfigureAwait(false);
             if (response.IsSuccessStatusCode)
             {
-                ListView_ClassInfo book = await response.Content.ReadAsAsync<ListView_ClassInfo>();
-                return book;
+                ListView_ClassInfo classInfo = await response.Content.ReadAsAsync<ListView_ClassInfo>();
+                return classInfo;
             }
             return null;
         }
@@ -156,8 +156,8 @@ namespace TorraTor.Services
                 ).ConfigureAwait(false);
             if (response.IsSuccessStatusCode)
             {
-                RegisterInfoViewModel book = await response.Content.ReadAsAsync<RegisterInfoViewModel>();
-                return book;
+                RegisterInfoViewModel registerInfo = await response.Content.ReadAsAsync<RegisterInfoViewModel>();
+                return registerInfo;
             }
             return null;
         }
@@ -366,8 +366,8 @@ namespace TorraTor.Services
             HttpResponseMessage response = await App._webClient.GetAsync("api/ClassWorks/GetClassSessionToValidate?ClassId=" + classId);
             if (response.IsSuccessStatusCode)
             {
-                ClassSessionViewModel lst = await response.Content.ReadAsAsync<ClassSessionViewModel>();
-                return lst;
+                ClassSessionViewModel session = await response.Content.ReadAsAsync<ClassSessionViewModel>();
+                return session;
             }
             return null;
         }
