@@ -31,9 +31,9 @@ namespace TorraTor.Models
                 if (FirstCost > Cost)
                 {
                     int Discount = FirstCost - Cost;
-                    // The decimal casts prevent integer division, which would give 0 for any
+                    // The decimal cast prevents integer division, which would give 0 for any
                     // partial discount.
-                    decimal Percent = ((decimal)Discount / (decimal)FirstCost) * 100;
+                    decimal Percent = ((decimal)Discount / FirstCost) * 100;
                     string DiscountText = "تخفیف: " + Discount.ToString("###,##0") + " ریال معادل " + Percent.ToString("#0.##") + "%";
                     if (!string.IsNullOrEmpty(DiscountDesc))
                     {

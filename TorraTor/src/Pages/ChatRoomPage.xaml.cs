@@ -17,7 +17,7 @@ namespace TorraTor.Pages
         /// Bound to lstChat; new messages are only ever appended, so the last item is always the
         /// newest shown.
         /// </summary>
-        ObservableCollection<Models.Chat> _ChatList;
+        ObservableCollection<Chat> _ChatList;
         int _ClassId;
         /// <summary>
         /// Highest ChatId received so far; starts at 0 and is passed to the server to ask only for
@@ -40,7 +40,7 @@ namespace TorraTor.Pages
             Title = "کلاس " + cls.ClassCode + " ، " + cls.BranchTitle + " ، " + cls.ClassType;
 
             _latestChatId = 0;
-            _ChatList = new ObservableCollection<Models.Chat>();
+            _ChatList = new ObservableCollection<Chat>();
             lstChat.ItemsSource = _ChatList;
             RefreshChatList();
 
@@ -75,7 +75,7 @@ namespace TorraTor.Pages
         /// </summary>
         private async void RefreshChatList()
         {
-            var chats = await Services.ApiServices.GetChatMsgs(_ClassId, _latestChatId);
+            var chats = await ApiServices.GetChatMsgs(_ClassId, _latestChatId);
             
             if (chats.Count > 0)
             {
@@ -107,7 +107,7 @@ namespace TorraTor.Pages
 
         private void BtnSend_Clicked(object sender, EventArgs e)
         {
-            if (string.IsNullOrWhiteSpace(txtMsg.Text) == true)
+            if (string.IsNullOrWhiteSpace(txtMsg.Text))
             {
                 return;
             }
@@ -116,7 +116,7 @@ namespace TorraTor.Pages
             {
                 ClassId = _ClassId,
                 ChatMsg = txtMsg.Text,
-                StudentId = Convert.ToInt32(App._CurrentUser.UserId),
+                StudentId = App._CurrentUser.UserId,
                 TeacherId = 0,
                 SenderName = App._CurrentUser.FullName,
                 SendDate = DateTime.Now
@@ -125,7 +125,7 @@ namespace TorraTor.Pages
             // Blocks the UI thread until the send finishes.
             var result = Task.Run( async () => await ApiServices.SetChatMsg(newMsg)).Result;
 
-            if (result == true)
+            if (result)
             {
                 txtMsg.Text = "";
                 // Fetches at once so the sent message shows without waiting for the timer.

@@ -54,7 +54,7 @@ namespace TorraTor.Pages
                 var d1Amount = classInfo.FirstCost - classInfo.Cost;
                 // Worked example: FirstCost 1,000,000 and Cost 800,000 give a discount of 200,000,
                 // shown as "20%".
-                var d1Percent =  ((decimal)d1Amount / (decimal)classInfo.FirstCost) * 100;
+                var d1Percent =  ((decimal)d1Amount / classInfo.FirstCost) * 100;
 
                 lblDiscount1.Text = "تخفیف:" + d1Amount.ToString("###,##0") +  " (" + d1Percent.ToString("#0.##") + "%)";
                 lblDiscountDesc.Text = "علت تخفیف:" + classInfo.DiscountDesc;

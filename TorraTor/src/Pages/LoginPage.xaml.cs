@@ -175,7 +175,7 @@ namespace TorraTor.Pages
             // Ends the process once the update link opens, so the outdated version cannot be used
             // afterwards; stays on the page with an alert if no app can open the link.
             if (await Launcher.TryOpenAsync(((Button)sender).CommandParameter.ToString())) 
-                System.Diagnostics.Process.GetCurrentProcess().Kill();
+                Process.GetCurrentProcess().Kill();
             else
                 await DisplayAlert("خطا", "ورود به صفحه بروز رسانی با خطا مواجه شد", "تایید");
 
@@ -187,7 +187,7 @@ namespace TorraTor.Pages
         /// </summary>
         protected override bool OnBackButtonPressed()
         {
-            System.Diagnostics.Process.GetCurrentProcess().Kill();
+            Process.GetCurrentProcess().Kill();
             return true;
         }
 

@@ -56,7 +56,7 @@ namespace TorraTor.Pages
 				ClassInfoViewModel info = App._studentClasses.Single(cls => cls.ClassID == _ClassId);
 				// Zeroing the shared class entry clears the new-message count only when mail
 				// exists; Single throws if the class is missing or listed twice.
-				App._studentClasses[App._studentClasses.IndexOf(info)].NewReceivedMails = 0;
+				info.NewReceivedMails = 0;
 			}
 		}
 

@@ -60,14 +60,14 @@ namespace TorraTor.Pages
             if (remained <= 0) { btnPay.IsEnabled = false; btnPay.Text = "ظرفیت تکمیل شده"; }
         }
 
-        public async System.Threading.Tasks.Task<bool> OpenBrowser(Uri uri)
+        public async Task<bool> OpenBrowser(Uri uri)
         {
             return await Browser.OpenAsync(uri, new BrowserLaunchOptions
             {
                 LaunchMode = BrowserLaunchMode.SystemPreferred,
                 TitleMode = BrowserTitleMode.Hide,
-                PreferredControlColor = (System.Drawing.Color)Color.Violet,
-                PreferredToolbarColor = (System.Drawing.Color)Color.AliceBlue
+                PreferredControlColor = Color.Violet,
+                PreferredToolbarColor = Color.AliceBlue
 
             });
         }

@@ -7,6 +7,7 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using Plugin.FilePicker;
 
 namespace TorraTor.Pages
@@ -37,7 +38,7 @@ namespace TorraTor.Pages
             await ShowSentFiles();
         }
 
-        private async System.Threading.Tasks.Task ShowSentFiles()
+        private async Task ShowSentFiles()
         {
             activityind.IsVisible = true;
             _sentMails = await ApiServices.GetStSentMails(App._CurrentUser.UserId, _ClassId);
