@@ -4,7 +4,6 @@ using System.Diagnostics;
 using TorraTor.Models;
 using TorraTor.Pages;
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 
 namespace TorraTor
 {

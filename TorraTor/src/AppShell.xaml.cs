@@ -1,7 +1,4 @@
 using System.Threading.Tasks;
-using TorraTor.Controls;
-using TorraTor.Pages;
-using Xamarin.Forms;
 using Device = Xamarin.Forms.Device;
 
 namespace TorraTor

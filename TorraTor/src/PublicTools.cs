@@ -1,6 +1,4 @@
 using System;
-using System.Net.Http;
-using System.Resources;
 using System.Globalization;
 using System.Security.Cryptography;
 using System.Text;

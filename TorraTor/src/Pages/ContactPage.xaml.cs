@@ -200,7 +200,7 @@ namespace TorraTor.Pages
             {
                 await Map.OpenAsync(location, options);
             }
-            catch (FeatureNotSupportedException fnsEx)
+            catch (FeatureNotSupportedException)
             {
                 await DisplayAlert("مکان یابی", "دستگاه شما از این قابلیت پشتیبانی نمیکند", "تایید");
             }
@@ -234,11 +234,11 @@ namespace TorraTor.Pages
                 PhoneDialer.Open(number);
             }
             
-            catch (ArgumentNullException anEx)
+            catch (ArgumentNullException)
             {
                 await DisplayAlert("خطای شماره گیری", "شماره صحیح نمیباشد", "تایید");
             }
-            catch (FeatureNotSupportedException ex)
+            catch (FeatureNotSupportedException)
             {
                 await DisplayAlert("خطای شماره گیری", "دستگاه شما از این قابلیت پشتیبانی نمیکند", "تایید");
             }
@@ -253,7 +253,7 @@ namespace TorraTor.Pages
             {
                 await Sms.ComposeAsync(new SmsMessage(messageText, new[] { recipient }));
             }
-            catch (FeatureNotSupportedException fbsEx)
+            catch (FeatureNotSupportedException)
             {
                 await DisplayAlert("خطای ارسال پیامک", "دستگاه شما از این قابلیت پشتیبانی نمیکند", "تایید");
             }

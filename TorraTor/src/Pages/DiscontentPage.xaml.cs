@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using TorraTor.Models;
 using TorraTor.Services;
-using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

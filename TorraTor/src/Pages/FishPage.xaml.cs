@@ -2,7 +2,6 @@ using System.Linq;
 
 using Xamarin.Forms.Xaml;
 
-using TorraTor.Models;
 using TorraTor.Services;
 
 namespace TorraTor.Pages

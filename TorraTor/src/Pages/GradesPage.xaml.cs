@@ -1,6 +1,5 @@
 using TorraTor.Models;
 using TorraTor.Services;
-using System;
 using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

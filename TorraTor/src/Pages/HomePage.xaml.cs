@@ -1,16 +1,11 @@
-using ImageCircle.Forms.Plugin.Abstractions;
 using TorraTor.Codes;
-using TorraTor.Models;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Essentials;
-using Plugin.FilePicker;
-using Syncfusion.XForms.BadgeView;
 using TorraTor.Services;
-using System.Net.Http;
 
 namespace TorraTor.Pages
 {
@@ -170,7 +165,7 @@ namespace TorraTor.Pages
 				var url = new Uri(btn.CommandParameter.ToString().Trim());
 				await OpenBrowser(url).ConfigureAwait(false);
 			}
-			catch (Exception ex)
+			catch (Exception)
 			{
 				await DisplayAlert("لینک نامعتبر", "لینک مربوط به کلاس آنلاین، صحیح نمیباشد", "تایید");
 			}
@@ -185,7 +180,7 @@ namespace TorraTor.Pages
 				var url =new Uri("https://exam.school.example/Exam/" + sId);
 				await OpenBrowser(url).ConfigureAwait(false);
 			}
-			catch (Exception ex)
+			catch (Exception)
 			{
 				await DisplayAlert("خطا", "بروز خطا در هنگام ورود به صفحه آزمون", "تایید");
 			}

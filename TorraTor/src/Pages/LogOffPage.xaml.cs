@@ -1,5 +1,3 @@
-using System; 
-using System.Collections.Generic; 
 using Xamarin.Essentials; 
 using Xamarin.Forms; 
 using Xamarin.Forms.Xaml; 

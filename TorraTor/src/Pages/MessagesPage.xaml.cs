@@ -1,6 +1,5 @@
 using TorraTor.Models;
 using TorraTor.Services;
-using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Xamarin.Essentials;

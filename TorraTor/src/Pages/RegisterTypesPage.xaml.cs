@@ -3,9 +3,6 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Essentials;
-using System.Net.Http;
-using System.Net.Http.Headers;
-using System.Net.Http.Formatting;
 
 namespace TorraTor.Pages
 {

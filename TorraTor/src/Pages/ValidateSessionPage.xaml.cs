@@ -1,4 +1,3 @@
-using TorraTor.Models;
 using TorraTor.Services;
 using System;
 using System.Linq;

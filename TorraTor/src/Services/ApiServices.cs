@@ -1,5 +1,4 @@
 using System;
-using System.Net.Http.Formatting;
 using TorraTor.Models;
 using System.Net.Http;
 using System.Threading.Tasks;
