@@ -2,9 +2,6 @@ using System;
 
 namespace TorraTor.Codes
 {
-    /// <summary>
-    /// Both properties are plain settable strings and neither is checked for null.
-    /// </summary>
     public class NotificationEventArgs : EventArgs
     {
         /// <summary>

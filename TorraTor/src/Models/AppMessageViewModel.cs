@@ -2,9 +2,6 @@ using System;
 
 namespace TorraTor.Models
 {
-    /// <summary>
-    /// CreatedOnSh is set directly and is not computed from CreatedOn.
-    /// </summary>
     public class AppMessageViewModel
     {
         public int AppMessageID { get; set; }

@@ -2,9 +2,6 @@ using System.Collections.Generic;
 
 namespace TorraTor.Models
 {
-    /// <summary>
-    /// Coordinates are decimals. BranchPhones stays null unless it is assigned.
-    /// </summary>
     public class BranchesViewModel
     {
         public string BranchTitle { get; set; }

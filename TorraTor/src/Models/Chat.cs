@@ -2,10 +2,6 @@ using System;
 
 namespace TorraTor.Models
 {
-    /// <summary>
-    /// SendDateSh is computed from SendDate with PublicTools.MiladiToShamsiTime on every read, so
-    /// it always follows SendDate.
-    /// </summary>
     public class Chat
     {
         public long ChatId { get; set; }

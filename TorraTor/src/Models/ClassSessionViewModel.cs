@@ -2,10 +2,6 @@ using System;
 
 namespace TorraTor.Models
 {
-    /// <summary>
-    /// SessionDateSh is derived from SessionDate on each read. SessionNo is a byte, so it ranges
-    /// from 0 to 255.
-    /// </summary>
     public class ClassSessionViewModel
     {
         public int ClassSessionId { get; set; }

@@ -2,9 +2,6 @@ using System;
 
 namespace TorraTor.Models
 {
-    /// <summary>
-    /// ModifiedBy and ModifiedOn are nullable, so a record may carry neither value.
-    /// </summary>
     public class Discontent
     {
         public int DiscontentId { get; set; }

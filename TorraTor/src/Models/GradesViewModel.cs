@@ -2,9 +2,6 @@ using System;
 
 namespace TorraTor.Models
 {
-    /// <summary>
-    /// Score is decimal while MaxScore is Int16, so scores may be fractional.
-    /// </summary>
     public class GradesViewModel
     {
         public int RegisterId { get; set; }

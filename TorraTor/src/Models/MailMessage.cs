@@ -1,8 +1,5 @@
 namespace TorraTor.Models
 {
-    /// <summary>
-    /// File content is carried as raw bytes in DataBytes, alongside FileName.
-    /// </summary>
     public class MailMessage
     {
         public byte[] DataBytes { get; set; }

@@ -2,10 +2,6 @@ using System;
 
 namespace TorraTor.Models
 {
-    /// <summary>
-    /// HasFile checks only FileName, not FileUrl. HasBody is true for any non-empty Body, including
-    /// whitespace.
-    /// </summary>
     public class MailMessageViewModel
     {
         public int MailMessageId { get; set; }

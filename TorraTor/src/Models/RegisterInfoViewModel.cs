@@ -1,8 +1,5 @@
 namespace TorraTor.Models
 {
-    /// <summary>
-    /// Dates are held as strings and amounts as ints. No balance is computed here.
-    /// </summary>
     public class RegisterInfoViewModel
     {
         public string RegDate { get; set; }

@@ -1,8 +1,5 @@
 namespace TorraTor.Models
 {
-    /// <summary>
-    /// Has no access modifier, so it is internal to this assembly.
-    /// </summary>
     class SignInViewModel
     {
         public string Username { get; set; }

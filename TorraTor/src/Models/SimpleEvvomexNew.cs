@@ -2,9 +2,6 @@ using System;
 
 namespace TorraTor.Models
 {
-    /// <summary>
-    /// CreatedOnSh is a plain settable string and is not computed from CreatedOn.
-    /// </summary>
     public class SimpleEvvomexNew
     {
         public Guid NewsId { get; set; }

@@ -2,9 +2,6 @@ using System;
 
 namespace TorraTor.Models
 {
-    /// <summary>
-    /// Both Sh strings are read-only and recomputed from the DateTime values on each read.
-    /// </summary>
     public class StExamInfoViewModel
     {
         public Guid ExamRegisterId { get; set; }

@@ -1,8 +1,5 @@
 namespace TorraTor.Models
 {
-    /// <summary>
-    /// StudentSex is a bool, and no meaning is attached here to true or false.
-    /// </summary>
     public class StudentExtraInfoViewModel
         {
         public bool StudentSex { get; set; }

@@ -1,9 +1,5 @@
 namespace TorraTor.Models
 {
-    /// <summary>
-    /// UserType (text) and UserTypeNum (byte) are set separately, and neither is derived from the
-    /// other.
-    /// </summary>
     public class UserDataViewModel
     {
         public int UserId { get; set; }

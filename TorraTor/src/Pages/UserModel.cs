@@ -2,9 +2,6 @@ using Xamarin.Forms.Xaml;
 
 namespace TorraTor.Pages
 {
-    /// <summary>
-    /// Plain holder; every property stays null until a caller assigns it.
-    /// </summary>
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public class UserModel
     {
